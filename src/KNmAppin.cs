@@ -69,12 +69,17 @@ namespace KNmAppinBD
 
 
         /// <summary>
-        /// Replacing the channel does not close the previous one; only Dispose closes a channel.
+        /// Replacing the channel aborts the previous one, which may be faulted after a lost
+        /// connection.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;            
+            if (this.com != null)
+            {
+                ((IClientChannel)this.com).Abort();
+            }
             this.com = new ServiceWrapper<IKNmAppinWCF>(valueA, valueB).Channel;
         }
 
@@ -377,13 +382,13 @@ namespace KNmAppinBD
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch(TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception oErr)
             {
