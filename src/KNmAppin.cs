@@ -438,8 +438,7 @@ namespace KNmAppinBD
             
             try
             {
-                DateTime ldFecha = com.BuscarFechaServidor();
-                return ldFecha;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException oErr)
             {
@@ -517,8 +516,7 @@ namespace KNmAppinBD
             try
             {
                 object[] LoParDat = (object[])pDataIN;
-                int iRes = com.GenerarRMT(LoParDat);
-                return iRes;
+                return com.GenerarRMT(LoParDat);
             }
             catch (FaultException oErr)
             {
